@@ -85,6 +85,19 @@ namespace App
 
 
         /// <summary>
+        /// 导出网址
+        /// </summary>
+        private void MenuExportURL_Click(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
+            if (dialog.ShowDialog(this) == true)
+            {
+                System.IO.File.WriteAllLines(dialog.FileName, PagesGrid.Items.Cast<UrlItem>().Select(_ => _.Url));
+            }
+        }
+
+
+        /// <summary>
         /// 清除列表
         /// </summary>
         private void MenuClearURL_Click(object sender, RoutedEventArgs e)
