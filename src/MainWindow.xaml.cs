@@ -47,6 +47,7 @@ namespace App
 
             StatusLabel.Visibility = Visibility.Hidden;
             PreviewHost.Visibility = Visibility.Hidden;
+            Closed += delegate { bThreadStop = true; };
         }
 
 
@@ -106,6 +107,26 @@ namespace App
             {
                 PagesGrid.Items.Clear();
             }
+        }
+
+
+        /// <summary>
+        /// 添加网址并开始爬取
+        /// </summary>
+        private void BTURLAdd_Click(object sender, RoutedEventArgs e)
+        {
+            string url = UrlTextBox.Text;
+            if (AppendCheckBox.IsChecked != true)
+            {
+                PagesGrid.Items.Clear();
+            }
+
+            bThreadStop = false;
+            SettingsGroup.IsEnabled = false;
+            AppendCheckBox.IsEnabled = false;
+            StatusLabel.Visibility = Visibility.Visible;
+            PreviewHost.Visibility = Visibility.Visible;
+            new Thread(() => SetSpider(url, true)) { IsBackground = true }.Start();
         }
 
 
