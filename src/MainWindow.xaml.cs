@@ -38,7 +38,7 @@ namespace App
         internal TextBlock TitleText;
         private bool _contentLoaded;
 
-        DataGridReader SD = new DataGridReader();
+        DataGridReader dataGridReader = new DataGridReader();
       
 
         public MainWindow2()
@@ -81,7 +81,7 @@ namespace App
             }
 
 
-            SD.RefreshRows(PagesGrid);
+            dataGridReader.RefreshRows(PagesGrid);
         }
 
 
@@ -147,7 +147,7 @@ namespace App
                 }
                 catch
                 {
-                    writeToLogMesssageBox(LocalizedText.Get(803), System.Windows.Media.Brushes.Red);
+                    ShowCrawlResult(LocalizedText.Get(803), System.Windows.Media.Brushes.Red);
                     return;
                 }
 
@@ -187,10 +187,10 @@ namespace App
                     Dispatcher.Invoke(new Action(() =>
                     {
                         ItemCollection items = PagesGrid.Items;
-                        UrlItem sitesCol = new UrlItem();
-                        sitesCol.Number = Convert.ToString(iPos + 1);
-                        sitesCol.Url = urls[iPos] ?? "";
-                        items.Add(sitesCol);
+                        UrlItem item = new UrlItem();
+                        item.Number = Convert.ToString(iPos + 1);
+                        item.Url = urls[iPos] ?? "";
+                        items.Add(item);
                         this.StatusLabel.Foreground = System.Windows.Media.Brushes.Green;
                         StatusLabel.Text = string.Concat(LocalizedText.Get(34397), iPos + 1, LocalizedText.Get(34426), urls.Count);
                     }));
@@ -198,7 +198,7 @@ namespace App
                     Thread.Sleep(TimeSpan.FromMilliseconds(100));
                 }
 
-                writeToLogMesssageBox(string.Concat(LocalizedText.Get(969), iPos, LocalizedText.Get(1004)), System.Windows.Media.Brushes.Green);
+                ShowCrawlResult(string.Concat(LocalizedText.Get(969), iPos, LocalizedText.Get(1004)), System.Windows.Media.Brushes.Green);
 
             }
             finally
@@ -208,7 +208,7 @@ namespace App
         }
 
 
-        private void writeToLogMesssageBox(string msg, System.Windows.Media.Brush brush)
+        private void ShowCrawlResult(string msg, System.Windows.Media.Brush brush)
         {
             Dispatcher.Invoke(new Action(() =>
             {
@@ -249,7 +249,7 @@ namespace App
         /// </summary>
         private void DataGridSite_Sorting(object sender, DataGridSortingEventArgs e)
         {
-            this.Dispatcher.BeginInvoke(new Action(() => SD.RefreshRows(sender as DataGrid)), null);
+            this.Dispatcher.BeginInvoke(new Action(() => dataGridReader.RefreshRows(sender as DataGrid)), null);
         }
 
 
