@@ -136,9 +136,7 @@ namespace App
         private void SetSpider(string url, bool useReferer)
         {
             int iPos = 0;
-            WebClient webClient = new WebClient();
-
-            try
+            using (WebClient webClient = new WebClient())
             {
                 string pageSource = "";
                 try
@@ -157,21 +155,15 @@ namespace App
                     StatusLabel.Text = LocalizedText.Get(1427);
                 }));
 
-                var collections = Regex.Matches(pageSource, LocalizedText.Get(886), RegexOptions.Multiline).Cast<Match>();
-                List<string> resolveUrls = collections.Select(_ => _.ToString()).ToList();
+                List<string> resolveUrls = Regex.Matches(pageSource, LocalizedText.Get(886), RegexOptions.Multiline).Cast<Match>().Select(_ => _.ToString()).ToList();
 
                 List<string> urls = new List<string>();
-                int j;
                 if (useReferer)
                 {
-                    for (j = 0; j < resolveUrls.Count; j++)
+                    for (int j = 0; j < resolveUrls.Count; j++)
                     {
                         string host = new Uri(resolveUrls[j]).GetLeftPart(UriPartial.Authority);
-                        if (host == null)
-                            host = "";
                         string referer = new Uri(url).GetLeftPart(UriPartial.Authority);
-                        if (referer == null)
-                            referer = "";
                         if (host == referer)
                             urls.Add(resolveUrls[j]);
                     }
@@ -186,11 +178,10 @@ namespace App
                 {
                     Dispatcher.Invoke(new Action(() =>
                     {
-                        ItemCollection items = PagesGrid.Items;
                         UrlItem item = new UrlItem();
                         item.Number = Convert.ToString(iPos + 1);
                         item.Url = urls[iPos] ?? "";
-                        items.Add(item);
+                        PagesGrid.Items.Add(item);
                         this.StatusLabel.Foreground = System.Windows.Media.Brushes.Green;
                         StatusLabel.Text = string.Concat(LocalizedText.Get(34397), iPos + 1, LocalizedText.Get(34426), urls.Count);
                     }));
@@ -200,10 +191,6 @@ namespace App
 
                 ShowCrawlResult(string.Concat(LocalizedText.Get(969), iPos, LocalizedText.Get(1004)), System.Windows.Media.Brushes.Green);
 
-            }
-            finally
-            {
-                if (webClient != null) webClient.Dispose();
             }
         }
 
@@ -234,7 +221,6 @@ namespace App
                 if (MessageBox.Show(this, LocalizedText.Get(1180), Title + LocalizedText.Get(443), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                 {
                     Close();
-                    return;
                 }
             }
             else
